@@ -17,9 +17,11 @@ namespace Tactics
         public Page1()
         {
             this.InitializeComponent();
-            // Without focus, the page would not receive the arrow key events.
-            System.Windows.Input.FocusManager.SetFocusedElement(
-                System.Windows.Input.FocusManager.GetFocusScope(this), this);
+            // Without focus, the page would not receive the arrow key events. The focus is set
+            // once the page is loaded, when its focus scope is the window's.
+            this.Loaded += new System.Windows.RoutedEventHandler(
+                this.Page1_Loaded
+            );
 
             ground = new System.Windows.Media.Media3D.ModelVisual3D[100];
             // Tile 0 is the ground model from the XAML, so only the other 99 are created here.
@@ -59,6 +61,12 @@ namespace Tactics
             this.SizeChanged += new System.Windows.SizeChangedEventHandler(
                 this.Page1_SizeChanged
             );
+        }
+
+        void Page1_Loaded(object sender, System.Windows.RoutedEventArgs e)
+        {
+            System.Windows.Input.FocusManager.SetFocusedElement(
+                System.Windows.Input.FocusManager.GetFocusScope(this), this);
         }
 
         void Page1_SizeChanged(object sender, System.Windows.SizeChangedEventArgs e)
