@@ -81,7 +81,7 @@ namespace Tactics
         public void SetMap( string stage )
         {
             string[] wkMap = stage.Split( ',' );
-            for ( int i = 0 ; i < 100 ; i++ )
+            for ( int i = 0 ; i < mapBuf.Length ; i++ )
             {
                 // The stage needs at least 100 comma-separated integers. Fewer throws
                 // IndexOutOfRangeException, a non-number throws FormatException, and extra values
@@ -170,7 +170,7 @@ namespace Tactics
             translate.OffsetX = pos.X;
             // Heights scale by 50 with an offset of -50, so a height of 3 puts the knight at Y =
             // 100. The index uses row Z/100 and column X/100, the same layout SetMap uses.
-            pos.Y = mapBuf[ ( int )( pos.Z / 100 ) * 10 + ( int )( pos.X / 100 ) ] * 50 - 50;
+            pos.Y = mapBuf[ ( int )( pos.Z / 100 ) * MAP_SIZE + ( int )( pos.X / 100 ) ] * 50 - 50;
             translate.OffsetY = pos.Y;
             translate.OffsetZ = pos.Z;
             rotate.Rotation = new System.Windows.Media.Media3D.AxisAngleRotation3D(
